@@ -30,7 +30,7 @@ class Handler(BaseHTTPRequestHandler):
         symbol = (ET.fromstring(body).findtext(".//{%s}symbol" % NS) or "").strip()
         with open(os.path.join(HERE, "quotes.csv"), newline="") as f:
             rows = [r for r in csv.DictReader(f) if r["Symbol"].upper() == symbol.upper()]
-        if symbol and rows:
+        if rows:
             status, content = 200, ('<GetQuoteResponse xmlns="%s"><GetQuoteResult>%s</GetQuoteResult>'
                                     '</GetQuoteResponse>' % (NS, escape(quote_xml(rows[0]))))
         else:
