@@ -229,9 +229,9 @@ namespace PocketStockQuote
                 stockXml = stockXml.Replace("&", "");
                 byte[] bbb = new byte[stockXml.Length];
 
-                // ASCIIEncoding writes '?' for any non-ASCII character, so accented names come
-                // through altered.
-                System.Text.ASCIIEncoding enc = new ASCIIEncoding();
+                // UTF-8, the encoding XmlDocument assumes when the text declares none, so accented
+                // names come through whole.
+                System.Text.UTF8Encoding enc = new UTF8Encoding();
                 bbb = enc.GetBytes(stockXml);
                 MemoryStream m = new MemoryStream(bbb);
                 m.Seek(0, SeekOrigin.Begin);
@@ -309,9 +309,9 @@ namespace PocketStockQuote
             }
             else
             {
-                // Only a leading '+' counts as a gain: "+1.25" gives green, while "-0.40" or
-                // "0.00" gives red. An empty Change makes Substring throw.
-                switch(Change.Substring(0,1))
+                // Only a leading '+' counts as a gain: "+1.25" gives green, while "-0.40", "0.00"
+                // or an empty Change (padded to " " so Substring cannot throw) gives red.
+                switch(Change.PadRight(1).Substring(0,1))
                 {       
                     case("+"):
                         GradientFill.Fill(g, this.ClientRectangle, Color.Green, Color.Black, GradientFill.FillDirection.TopToBottom);
@@ -340,7 +340,7 @@ namespace PocketStockQuote
                 // at x=220.
                 e.Graphics.DrawString("Stock:  " + StockName, f1, b, 5, 100); 
                 e.Graphics.DrawString("Last:  $" + Last, f, w, 5, 150);
-                if(Change.Substring(0,1) == "+")
+                if(Change.PadRight(1).Substring(0,1) == "+")
                 {
                     e.Graphics.DrawString("Change:  " + Change, f, gb, 5, 200);
                     e.Graphics.DrawString("% Change:  " + PercentageChange, f, gb, 220, 200);

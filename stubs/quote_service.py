@@ -15,11 +15,13 @@ FIELDS = ["Name", "Last", "Date", "Time", "Change", "Open", "High", "Low", "Volu
 
 
 def quote_xml(row):
-    last, previous = float(row["Last"]), float(row["PreviousClose"])
-    change = last - previous
-    sign = "-" if change < 0 else "+"
-    row = dict(row, Change="%s%.2f" % (sign, abs(change)),
-               PercentageChange="%s%.2f%%" % (sign, abs(change) / previous * 100))
+    row = dict(row, Change="", PercentageChange="")
+    if row["PreviousClose"]:  # empty on a stock's first day of trading: no change to give
+        last, previous = float(row["Last"]), float(row["PreviousClose"])
+        change = last - previous
+        sign = "-" if change < 0 else "+"
+        row.update(Change="%s%.2f" % (sign, abs(change)),
+                   PercentageChange="%s%.2f%%" % (sign, abs(change) / previous * 100))
     return "<StockQuotes><Stock>%s</Stock></StockQuotes>" % "".join(
         "<%s>%s</%s>" % (f, escape(row[f]), f) for f in FIELDS)
 
@@ -28,7 +30,7 @@ class Handler(BaseHTTPRequestHandler):
     def do_POST(self):
         body = self.rfile.read(int(self.headers.get("Content-Length", 0)))
         symbol = (ET.fromstring(body).findtext(".//{%s}symbol" % NS) or "").strip()
-        with open(os.path.join(HERE, "quotes.csv"), newline="") as f:
+        with open(os.path.join(HERE, "quotes.csv"), newline="", encoding="utf-8") as f:
             rows = [r for r in csv.DictReader(f) if r["Symbol"].upper() == symbol.upper()]
         if rows:
             status, content = 200, ('<GetQuoteResponse xmlns="%s"><GetQuoteResult>%s</GetQuoteResult>'

@@ -118,15 +118,17 @@ namespace PocketStockQuote.Tests
         }
 
         [Fact]
-        public void QuoteThatFellPaintsRed()
+        public void QuoteThatFellOrHasNoChangePaintsRed()
         {
-            using(frmMain form = Fetch("MSFT"))
-            {
-                Assert.Equal("-4.25", form.Change);
-                Assert.Equal("-1.05%", form.PercentageChange);
-                Color bottom = PaintedAt(form, 150, form.ClientSize.Height - 3);
-                Assert.True(bottom.R > 200 && bottom.G < 20 && bottom.B < 20, bottom.ToString());
-            }
+            // NSAL's first day of trading gives an empty Change, and its name is not plain ASCII.
+            string[][] quotes = { new[] { "MSFT", "Microsoft Corporation", "-4.25", "-1.05%" }, new[] { "nsal", "Nouvelle Société Alimentaire", "", "" } };
+            foreach(string[] quote in quotes)
+                using(frmMain form = Fetch(quote[0]))
+                {
+                    Assert.Equal(quote.Skip(1), new[] { form.StockName, form.Change, form.PercentageChange });
+                    Color bottom = PaintedAt(form, 150, form.ClientSize.Height - 3);
+                    Assert.True(bottom.R > 200 && bottom.G < 20 && bottom.B < 20, bottom.ToString());
+                }
         }
 
         [Fact]
