@@ -224,9 +224,9 @@ namespace PocketStockQuote
                 string stockXml = objQ.GetQuote(txtSymbol.Text);
                
 
-                // Every '&' is stripped so a bare ampersand in a value cannot make Load throw;
-                // escaped entities lose their '&' too, so "&lt;" arrives as "lt;".
-                stockXml = stockXml.Replace("&", "");
+                // Every bare '&' is escaped so it cannot make Load throw; escaped entities such as
+                // "&lt;" are left whole.
+                stockXml = System.Text.RegularExpressions.Regex.Replace(stockXml, @"&(?!#?\w+;)", "&amp;");
                 byte[] bbb = new byte[stockXml.Length];
 
                 // UTF-8, the encoding XmlDocument assumes when the text declares none, so accented
@@ -242,6 +242,9 @@ namespace PocketStockQuote
                 xmlDoc.XmlResolver = null;
                 xmlDoc.Load(m);
                 XmlNode node = xmlDoc.SelectSingleNode("StockQuotes/Stock");
+                // Cleared before the first field is overwritten, so a fetch that fails partway does
+                // not draw the new stock's fields mixed with the earlier one's.
+                _RetreivedData = false;
                 // "//" matches the first element of that name anywhere in the document. A missing
                 // element gives null, so InnerText throws into the catch below, leaving the fields
                 // set before it updated.
@@ -276,8 +279,8 @@ namespace PocketStockQuote
 
                 btnGetQuote.Enabled = true;
                 btnGetQuote.Text = "Get Quote";
-                // Set only after every field parsed, and never cleared; a later failed fetch
-                // leaves it true, so the paint handler keeps drawing the current field values.
+                // Set only after every field parsed; a later fetch that fails before parsing leaves
+                // it true, so the paint handler keeps drawing the earlier values.
                 _RetreivedData = true;
                 // Forces a repaint now so the new values are drawn.
                 this.Refresh();
@@ -367,6 +370,12 @@ namespace PocketStockQuote
                 {
                     e.Graphics.DrawString("Volume:  " + Volume, f, w, 5, 400);
                 }
+                f1.Dispose();
+                f.Dispose();
+                b.Dispose();
+                w.Dispose();
+                gb.Dispose();
+                rb.Dispose();
             }
         }
 
