@@ -13,6 +13,7 @@ namespace PocketStockQuote.net.webservicex.www
     {
         // Read before the base constructor runs: in a test runner's AppDomain under Mono, that
         // constructor swaps in System.Web's configuration system, which no longer sees appSettings.
+        // The static constructor keeps the runtime from putting this read off until first use.
         private static readonly string url = ConfigurationManager.AppSettings["StockQuoteUrl"];
 
         static StockQuote()
