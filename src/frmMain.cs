@@ -294,7 +294,7 @@ namespace PocketStockQuote
             }
 		}
 
-        private void Form1_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
+        private void frmMain_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
         {
             // The gradient is built off-screen and copied in one DrawImage call; the bitmap covers
             // the whole form while the fill covers only the client area.
@@ -470,7 +470,7 @@ namespace PocketStockQuote
             this.Menu = this.mainMenu1;
             this.Name = "frmMain";
             this.Text = "Pocket Stock Quote";
-            this.Paint += new System.Windows.Forms.PaintEventHandler(this.Form1_Paint);
+            this.Paint += new System.Windows.Forms.PaintEventHandler(this.frmMain_Paint);
             this.ResumeLayout(false);
 
         }
