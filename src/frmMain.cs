@@ -227,13 +227,12 @@ namespace PocketStockQuote
                 // Every bare '&' is escaped so it cannot make Load throw; escaped entities such as
                 // "&lt;" are left whole.
                 stockXml = System.Text.RegularExpressions.Regex.Replace(stockXml, @"&(?!#?\w+;)", "&amp;");
-                byte[] bbb = new byte[stockXml.Length];
 
                 // UTF-8, the encoding XmlDocument assumes when the text declares none, so accented
                 // names come through whole.
-                System.Text.UTF8Encoding enc = new UTF8Encoding();
-                bbb = enc.GetBytes(stockXml);
-                MemoryStream m = new MemoryStream(bbb);
+                UTF8Encoding enc = new UTF8Encoding();
+                byte[] bytes = enc.GetBytes(stockXml);
+                MemoryStream m = new MemoryStream(bytes);
                 m.Seek(0, SeekOrigin.Begin);
 
                 XmlDocument xmlDoc = new XmlDocument() ;
@@ -395,9 +394,8 @@ namespace PocketStockQuote
 
         public bool PingIPAddress(string address)
         {
-            Ping pp = new Ping();
-            bool b = pp.PingIP(address);
-            return b;
+            Ping ping = new Ping();
+            return ping.PingIP(address);
         }
 
         private bool CheckIpAddresses()
